@@ -1,0 +1,69 @@
+using UnityEngine;
+
+namespace VelriNex
+{
+    public static class Math
+    {
+        public static string[] formatUnit = new string[]
+        {
+            "",
+            "",
+            "万",
+            "億",
+            "兆",
+            "京",
+            "垓",
+            "秭",
+            "穣",
+            "溝",
+            "澗",
+            "正",
+            "載",
+            "極"
+        };
+        public static decimal Pow(decimal x, ulong n)
+        {
+            decimal ret = new decimal(1);
+            while (n > 0)
+            {
+                if (n % 2 != 0)
+                {
+                    ret *= x;
+                    n--;
+                }
+                else
+                {
+                    x *= x;
+                    n >>= 1;
+                }
+                if (ret > 999999999999999999m)
+                {
+                    ret = 999999999999999999m;
+                    break;
+                }
+            }
+            return ret;
+        }
+
+        public static string FormatFiveLength(decimal x)
+        {
+            int steps = 0;
+
+            do
+            {
+                steps++;
+                x /= (decimal)10000;
+            }
+            while (System.Math.Floor(x) != (decimal)0);
+
+            x *= (decimal)100000;
+            x = System.Math.Floor(x);
+            x /= (decimal)10;
+
+            if (formatUnit.Length <= steps)
+                return x.ToString() + "?";
+            else
+                return x.ToString("0.0") + formatUnit[steps];
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+using VelriNex;
+using VelriNex.UI;
+
+public class LinkFaceBookBoost : MonoBehaviour
+{	
+	void OnTouch()
+	{
+		// Marks the post as made from the boost screen before sharing.
+		App.isPostBoost = true;
+		
+		string text = DataManager.Instance.Rep(Server.GetBind("share_text", 0));
+        string url = Server.GetBind("share_url", 0);
+        if(PopupInit.Instance.shareType == "screenshot")
+        {
+        	Intent.OnPostToFacebook(
+			text,
+            url,
+			Application.persistentDataPath + "/Img/src.png");
+        }
+        else if(PopupInit.Instance.shareType == "server")
+        {
+        	Intent.OnPostToFacebook(
+            	text,
+            	url,
+            	Application.persistentDataPath + "/title.png");
+        }
+        else if(PopupInit.Instance.shareType == "achievement")
+        {
+        	// For achievements the large "L" version of the image is used when it can be loaded,
+        	// and otherwise the normal one is used.
+        	string pathL = PopupInit.Instance.path.Replace(".png", "L.png");
+        	Debug.Log(pathL);
+        	Sprite sprite = Util.GetSprite(pathL, new Vector2(0.5f, 0.5f));
+        	if(sprite != null)
+        	Intent.OnPostToFacebook(
+			text,
+            url,
+			Application.persistentDataPath + "/Img/" + pathL);
+        	else
+        	Intent.OnPostToFacebook(
+			text,
+            url,
+			Application.persistentDataPath + "/Img/" + PopupInit.Instance.path);
+			
+        }
+	}
+
+}
