@@ -26,18 +26,15 @@ public class FilterManager : SMonoBehaviour<FilterManager> {
 	
 	void Update () {
 		if(isFade) {
-			fadeTimer = fadeTimer + Time.deltaTime;
-			// Interpolation as written: at fadeTimer 0 the colour equals startColor; at fadeTimer
-			// == fadeTime each channel becomes minus goal times fadeTime, so with fadeTime 1 and
-			// goal alpha 1 alpha ends at -1.
-			float colorR = (startColor.r * (fadeTime - fadeTimer)) - (goalColor.r * fadeTimer);
-			float colorG = (startColor.g * (fadeTime - fadeTimer)) - (goalColor.g * fadeTimer);
-			float colorB = (startColor.b * (fadeTime - fadeTimer)) - (goalColor.b * fadeTimer);
-			float fadeForce = (startColor.a * (fadeTime - fadeTimer)) - (goalColor.a * fadeTimer);
+			fadeTimer = Mathf.Min(fadeTimer + Time.deltaTime, fadeTime);
+			// Linear from startColor at fadeTimer 0 to goalColor at fadeTimer == fadeTime.
+			float colorR = ((startColor.r * (fadeTime - fadeTimer)) + (goalColor.r * fadeTimer)) / fadeTime;
+			float colorG = ((startColor.g * (fadeTime - fadeTimer)) + (goalColor.g * fadeTimer)) / fadeTime;
+			float colorB = ((startColor.b * (fadeTime - fadeTimer)) + (goalColor.b * fadeTimer)) / fadeTime;
+			float fadeForce = ((startColor.a * (fadeTime - fadeTimer)) + (goalColor.a * fadeTimer)) / fadeTime;
 			fadeSprite.color = new Color(colorR, colorG, colorB, fadeForce);
-			// Only ends after fadeTime is passed, so the last frame's colour lies beyond the goal
-			// before the object is destroyed.
-			if(fadeTimer > fadeTime) {
+			// Ends on the frame that reaches the goal colour.
+			if(fadeTimer >= fadeTime) {
 				HideFadeIn();
 				isFade = false;
 			}

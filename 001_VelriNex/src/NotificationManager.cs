@@ -8,7 +8,7 @@ public class NotificationManager : SMonoBehaviour<NotificationManager>{
 	private static GameObject m_instance;
 
 	public static string msg = string.Empty;
-	public int[] h;
+	public int[] weaponNum;
 	public decimal _prod;
 	public decimal _sumprod;
 	public decimal _maxprod;
@@ -50,14 +50,14 @@ public class NotificationManager : SMonoBehaviour<NotificationManager>{
 			Debug.Log("Device: applicationDidBecomeActive or onResume");
 			msg = m_plugin.Call<string>("stopService");
 			Debug.Log("Device: msg: " + msg);
-			// Expected reply: interval, h values joined by '|', prod, sumprod, maxprod, energy,
+			// Expected reply: interval, weaponNum values joined by '|', prod, sumprod, maxprod, energy,
 			// then any number of log entries.
 			string[] send_messages = msg.Split(","[0]);
 			background_interval = Double.Parse(send_messages[0]);
 			string[] hstr = send_messages[1].Split("|"[0]);
 			for(int i = 0; i < hstr.Length; i++) {
-				// h must already be at least as long as the returned list, or this throws.
-				h[i] = int.Parse(hstr[i]);
+				// weaponNum must already be at least as long as the returned list, or this throws.
+				weaponNum[i] = int.Parse(hstr[i]);
 			}
 			double dprod = Double.Parse(send_messages[2]);
 			// Rounded to one decimal through text, e.g. 12.345 becomes "12.3"; N1 also adds group
