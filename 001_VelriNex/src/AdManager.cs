@@ -205,7 +205,7 @@ public class AdManager : MonoBehaviour {
         if(totalProdTarget == null || totalProdTarget.Length <= totalProdLv){
             return double.MaxValue;
         }
-        return Math.Floor(totalProdTarget[totalProdLv]);
+        return System.Math.Floor(totalProdTarget[totalProdLv]);
     }
 
     void OnDisable(){
