@@ -95,7 +95,7 @@ public class FrameworkTests
 
 		GameObject receiver = GameObject.Find("MemoryManager");
 		receiver.SendMessage("DidReceiveMemoryWarning", "low");
-		Assert.Single(Host.Objects().Where(g => g.GetComponent<MemoryManager>() != null));
+		Assert.Single(Host.Objects(), g => g.GetComponent<MemoryManager>() != null);
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -162,13 +162,14 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
                     int dc = 0;
                     int.TryParse(split[2], out dc);
                     time = split[3];
+                    System.Action<bool> callback = m_callback;
                     if (m_deltaChip > 0 && dc > 0)
                     {
                         DialogManager.instance.SetLabel("YES", "NO", "CLOSE");
                         DialogManager.instance.ShowSubmitDialog(string.Format("賢者の石をGETしました!"
                             , m_deltaChip + dc), (bool res) =>
                             {
-                                m_callback(true);
+                                callback(true);
                             }
                             );
                     }
@@ -178,7 +179,7 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
                         DialogManager.instance.ShowSubmitDialog(string.Format("賢者の石をGETしました!"
                             , m_deltaChip), (bool res) =>
                             {
-                                m_callback(true);
+                                callback(true);
                             }
                             );
                     }
@@ -188,7 +189,7 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
                         DialogManager.instance.ShowSubmitDialog(string.Format("賢者の石をGETしました!"
                             , dc), (bool res) =>
                             {
-                                m_callback(true);
+                                callback(true);
                             }
                             );
                     }
