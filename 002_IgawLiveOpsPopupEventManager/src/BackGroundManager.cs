@@ -175,7 +175,7 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
             int i = 0;
             foreach (var data in DM.tableWeapon)
             {
-                DM.WeaponNum[data.Key] = weaponNum[i];
+                DM.weaponNum[data.Key] = weaponNum[i];
                 i += 1;
 
                 Debug.Log("Device: WeaponNum[" + data.Key + "]: " + DM.weaponNum[data.Key]);
@@ -286,12 +286,12 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
                     for (j = 0; j < weapons.Length; j++)
                     {
                         //武器リストにデータがあるかどうか
-                        if (DM.WeaponNum.ContainsKey(weapons[j]))
+                        if (DM.weaponNum.ContainsKey(weapons[j]))
                         {
                             //武器数が0以上かどうか
-                            if (DM.WeaponNum[weapons[j]] > 0)
+                            if (DM.weaponNum[weapons[j]] > 0)
                             {
-                                DM.WeaponNum[weapons[j]] -= 1;
+                                DM.weaponNum[weapons[j]] -= 1;
                                 DM.logID = DM.PushEnemyLog(key, status[1], 0, 0);
                                 DM.BreakEnemyOnBack();
                                 break;

@@ -136,7 +136,7 @@ public class StatusObject : SMonoBehaviour<StatusObject>
 		}
 		
 		//オート生成
-		if((timer > Interval) && (DM.AutoprodNum["AutoProd0"] > 0))
+		if((timer > Interval) && (DM.autoprodNum["AutoProd0"] > 0))
 		{
 			// Column 5 is how many helpers one auto spawn creates.
 			AutoProd(int.Parse(DM.tableCharaStatus[key[DM.charaLevel]][5]));

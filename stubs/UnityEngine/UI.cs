@@ -14,6 +14,11 @@ namespace UnityEngine.Events
 		public void RemoveAllListeners() { listeners.Clear(); }
 
 		public void Invoke() { foreach (Action a in listeners.ToArray()) a(); }
+
+		// Handlers set in the editor; layouts set none.
+		public int GetPersistentEventCount() { return 0; }
+
+		public Object GetPersistentTarget(int index) { return null; }
 	}
 }
 
