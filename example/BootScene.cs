@@ -31,6 +31,7 @@ public static class BootScene
 		Make("ReviewManager", typeof(ReviewManager));
 		Make("SNSManager", typeof(SNSManager));
 		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Indicator")).name = "Indicator";
+		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefab/Popup")).name = "Popup";
 	}
 
 	static GameObject Make(string name, Type script, Action<GameObject> wire = null)
