@@ -41,6 +41,7 @@ public static class World
 		VelriNex.Server.bind = null;
 		VelriNex.App.isInit = false;
 		VelriNex.App.isPostBoost = false;
+		Global.interstitial_cnt = 0;
 	}
 
 	public static void StartServer()
@@ -74,6 +75,45 @@ public static class World
 		BootScene.Build();
 		Assert.True(Host.RunUntil(() => ServerManager.Instance.isServerInited, 30), "server sync");
 		Host.Run(2f);
+	}
+
+	// A returning player (the opening story seen, and the explanations given): the game starts on
+	// Main; returns when ProdScene is shown.
+	public static void StartGame(params int[] explained)
+	{
+		StartServer();
+		Fresh();
+		char[] record = new string('0', VelriNex.App.MAX_TUTORIAL).ToCharArray();
+		record[0] = '1';
+		foreach (int n in explained) record[n] = '1';
+		PlayerPrefs.SetString("isExplained", new string(record));
+		BootScene.Build();
+		WaitProdScene();
+	}
+
+	// A first start: the opening story, skipped with its button; returns when ProdScene is shown.
+	public static void FirstStart()
+	{
+		StartServer();
+		Fresh();
+		BootScene.Build();
+		Assert.True(Host.RunUntil(() => GameObject.Find("StoryManager/SkipButton(Clone)") != null, 30), "story");
+		GameObject.Find("StoryManager/SkipButton(Clone)").SendMessage("OnTouch");
+		WaitProdScene();
+	}
+
+	public static void WaitProdScene()
+	{
+		Assert.True(Host.RunUntil(() => GameObject.Find("ProdScene") != null && ServerManager.Instance.isServerInited
+			&& StatusObject.Instance != null && StatusObject.Instance.isUpdate, 30), "ProdScene");
+		Host.Run(0.5f);
+	}
+
+	public static void Touch(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		Assert.True(go != null, "no active object " + path);
+		go.SendMessage("OnTouch");
 	}
 
 	public static bool Printed(string text)

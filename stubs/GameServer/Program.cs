@@ -1,14 +1,22 @@
 // Stands in for the game server at http://game-server.example/spapp (VelriNex.Server's
 // addresses). The game reaches it through http_proxy, so requests come in proxy form for any
-// host name. Loopback only.
+// host name. Loopback only; one log line a request on stdout; runs until killed.
 //
 //   mono GameServer.exe PORT [DATA_DIR [STATE_DIR]]
+//
+// Under /spapp/: download.php (the data file that the form's filename names), time.php (Unix
+// seconds), time_format.php (Japan time), magicdisciple/zip/Img/slice.txt and
+// Img_K.downloadfile (Img/ zipped, in Base64 parts), magicdisciple/Img/<file> (one art file,
+// e.g. screenshot.png), magicdisciple/magicdisciple_x.txt (the settings, for DownloadText),
+// magicdiscipleAndroid/chip_api.php, local_to_server.php, server_to_local.php (signed with
+// ServerManager.EncryptRJ256; "NG" on a bad key). Anything else is 404.
 //
 // DATA_DIR holds the settings file magicdisciple_x.txt and the Img/ folder; by default it is
 // the nearest folder above the exe that holds magicdisciple_x.txt (this project's folder).
 // STATE_DIR is where chips.txt (chips per uid) is written; by default DATA_DIR.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
@@ -164,7 +172,7 @@ public static class Program
 		else if (path == "time_format.php")
 		{
 			// Japan time, as the game's UNIX_EPOCH (09:00 UTC) reads the server's seconds.
-			body = Text(DateTime.UtcNow.AddHours(9).ToString("yyyy/MM/dd HH:mm:ss"));
+			body = Text(DateTime.UtcNow.AddHours(9).ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture));
 		}
 		else if (path == "magicdisciple/zip/Img/slice.txt")
 		{
@@ -191,7 +199,8 @@ public static class Program
 		else if (path == "magicdisciple/" + SettingsFile)
 		{
 			// For ServerManager.DownloadText: "key,value" lines.
-			body = File.ReadAllBytes(Path.Combine(dataDir, SettingsFile));
+			string file = DataFile(SettingsFile);
+			if (file != null) body = File.ReadAllBytes(file);
 		}
 		else if (path == "magicdiscipleAndroid/chip_api.php")
 		{

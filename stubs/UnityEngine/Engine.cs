@@ -149,7 +149,17 @@ namespace UnityEngine
 			c.destroyed = true;
 		}
 
+		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+
 		internal static MethodInfo FindMessage(Type type, string name, object value)
+		{
+			string key = type.FullName + ":" + name + ":" + (value == null);
+			MethodInfo found;
+			if (!methods.TryGetValue(key, out found)) methods[key] = found = Lookup(type, name, value);
+			return found;
+		}
+
+		static MethodInfo Lookup(Type type, string name, object value)
 		{
 			MethodInfo fallback = null;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType) {

@@ -133,21 +133,20 @@ namespace UnityEngine
 			foreach (Transform child in transform.children.ToArray()) child.gameObject.BroadcastMessage(methodName, value, options);
 		}
 
+		// A path ("a/b") matches an active object whose own and parents' names end with it; a
+		// leading "/" ties the path to a root object.
 		public static GameObject Find(string name)
 		{
-			if (name.IndexOf('/') >= 0) {
-				string path = name.TrimStart('/');
-				int slash = path.IndexOf('/');
-				string rootName = slash < 0 ? path : path.Substring(0, slash);
-				foreach (GameObject root in Engine.Roots()) {
-					if (root.name != rootName || !root.activeInHierarchy) continue;
-					if (slash < 0) return root;
-					Transform t = root.transform.Find(path.Substring(slash + 1));
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-				}
-				return null;
+			string[] parts = name.TrimStart('/').Split('/');
+			bool rooted = name.StartsWith("/");
+			foreach (GameObject g in Engine.LiveObjects()) {
+				if (!g.activeInHierarchy) continue;
+				Transform t = g.transform;
+				int i = parts.Length - 1;
+				while (i >= 0 && t != null && t.name == parts[i]) { t = t.parent; i--; }
+				if (i < 0 && (!rooted || t == null)) return g;
 			}
-			return Engine.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+			return null;
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag)
