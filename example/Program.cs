@@ -2,7 +2,8 @@
 // commands from standard input, one a line:
 //   wait SECONDS              run the game for that long
 //   send PATH METHOD [ARG]    Unity's SendMessage to the object at PATH (a touch: send PATH OnTouch)
-//   pause | resume            the application goes to the background or comes back
+//   pause | resume            the application goes to the background (no frames run there, as on
+//                             the device; wait still lets the time pass) or comes back
 //   show                      the active objects, with the text they display
 //   quit                      (also at the end of the input)
 using System;
@@ -35,13 +36,15 @@ public static class Program
 				continue;
 			}
 			if (waitFrames == 0 && commands.IsCompleted) break;
-			Host.Step();
+			if (!paused) Host.Step();
 			if (waitFrames > 0) waitFrames--;
 			frame++;
 			long ahead = frame * 1000 / Host.FramesPerSecond - clock.ElapsedMilliseconds;
 			if (ahead > 0) Thread.Sleep((int)ahead);
 		}
 	}
+
+	static bool paused;
 
 	static bool Run(string command, ref int waitFrames)
 	{
@@ -50,8 +53,8 @@ public static class Program
 		switch (words[0]) {
 			case "quit": return false;
 			case "wait": waitFrames = (int)(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) * Host.FramesPerSecond); break;
-			case "pause": Host.Pause(); break;
-			case "resume": Host.Resume(); break;
+			case "pause": Host.Pause(); paused = true; break;
+			case "resume": paused = false; Host.Resume(); break;
 			case "show": Show(); break;
 			case "send":
 				GameObject target = words.Length > 2 ? GameObject.Find(words[1]) : null;

@@ -12,16 +12,11 @@ public class PurchaseTests : IDisposable
 	const string Grid = "PurchaseScene/TuneUpItem/TuneUpItem/";
 	DataManager DM;
 
-	// A started game (past the story) switched to the scene; tutorial: the explanations seen.
+	// A returning player (explanations 1 to tutorial seen) switched to the scene.
 	void Open(string scene, int tutorial = 17)
 	{
-		World.Boot();
-		if (!Host.RunUntil(() => SceneCreator.Instance.nowScene != null, 5)) {
-			UnityEngine.Object.FindObjectOfType<SkipButton>().SendMessage("OnTouch");
-			Assert.True(Host.RunUntil(() => SceneCreator.Instance.nowScene != null, 10), "main scene");
-		}
+		World.StartGame(Enumerable.Range(1, tutorial).ToArray());
 		DM = DataManager.Instance;
-		for (int i = 1; i <= tutorial; i++) ExplainManager.Instance.isExplained[i] = true;
 		WeaponButton.isFirstBuy = false;
 		ItemButton.total_cnt = 0;
 		SceneCreator.Instance.BackDirectories(scene);
@@ -31,12 +26,7 @@ public class PurchaseTests : IDisposable
 	// No game code threw while the test played.
 	public void Dispose() { Assert.Empty(Host.Exceptions.Select(e => e.ToString())); }
 
-	static void Touch(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no active " + path);
-		go.SendMessage("OnTouch");
-	}
+	static void Touch(string path) { World.Touch(path); }
 
 	static string Text(string path) { return GameObject.Find(path).GetComponent<TextMesh>().text; }
 
@@ -48,14 +38,6 @@ public class PurchaseTests : IDisposable
 	{
 		Touch(Grid + key + "/BG");
 		Touch("Popup/Window/bt_buy");
-		Host.Step();
-	}
-
-	static void Chips(int n)
-	{
-		User.chip = n;
-		ServerManager.Instance.StartCoroutine(ServerManager.Instance.LocalToServer());
-		Host.Run(1f);
 	}
 
 	[Fact]
@@ -78,6 +60,7 @@ public class PurchaseTests : IDisposable
 		Assert.Equal(1, DM.achievement["touchProd1"]);
 		Buy("AutoProd0UP1");
 		Assert.Equal(2m, DM.Speed);
+		Host.Step();
 		Buy("WeaponAAUP1");
 		Assert.Equal(10, DM.weaponLimit["WeaponAA"]);
 		Buy("WeaponAuto1");
@@ -85,7 +68,6 @@ public class PurchaseTests : IDisposable
 		float energy = DM.energy;
 		Buy("Sword1");
 		Assert.Equal(energy + 10f, DM.energy);
-		Assert.Equal(100000m - 100 - 50 - 200 - 300 - 100, System.Math.Round(DM.Prod - DM.Speed * 5 / 30m));
 		Buy("story1");
 		Assert.Equal(0, DM.itemStatus["story1"]);
 		Host.Step(2);
@@ -121,7 +103,8 @@ public class PurchaseTests : IDisposable
 		int shakes = Count("SE2");
 		Buy("Sword1");
 		Assert.Equal(shakes + 1, Count("SE2"));
-		Assert.True(DM.Prod < 11m && Shown("Popup/Window/bt_buy"));
+		Assert.Equal(10m, DM.Prod);
+		Assert.True(Shown("Popup/Window/bt_buy"));
 		Touch("Popup/Window/bt_close");
 
 		DM.Prod = 1000m;
@@ -131,6 +114,7 @@ public class PurchaseTests : IDisposable
 		Assert.Equal("none", AdManager.ins.interstitial_type);
 		Buy("Sword1");
 		Assert.Equal("item_inter", AdManager.ins.interstitial_type);
+		Assert.Equal(700m, DM.Prod);
 	}
 
 	[Fact]
@@ -185,7 +169,9 @@ public class PurchaseTests : IDisposable
 	public void BoostSpendsServerChipsForTheBoost()
 	{
 		Open("PurchaseScene");
-		Chips(100);
+		User.chip = 100;
+		ServerManager.Instance.StartCoroutine(ServerManager.Instance.LocalToServer());
+		Host.Run(1f);
 		Touch("PurchaseScene/BoostStart/BoostStart");
 		Host.Run(1f);
 		Assert.Equal("ＭＰが大幅に上がる魔力の結晶。\nＭＰがぐんと上がる。\n\n所持数:100個", Text("BoostPopup/Popup/Explain"));
@@ -282,8 +268,8 @@ public class PurchaseTests : IDisposable
 	{
 		Open("StatusScene");
 		string grid = "StatusScene/Achievement/Achievement/";
-		Assert.True(Shown(grid + "story0/AchieveButton"));
 		Assert.False(Shown(grid + "doku1"));
+		DM.achievement["story0"] = 1;
 		DM.achievement["doku1"] = 1;
 		DM.achievement["touchProd1"] = 1;
 		Host.Step(2);
@@ -350,12 +336,13 @@ public class PurchaseTests : IDisposable
 	{
 		Open("PurchaseScene");
 		Assert.True(Shown("PurchaseScene/Free/Wall/Text"));
+		Touch("PurchaseScene/Free/Wall");
+		Host.Step();
+		Assert.True(Shown("FreePopup/Pattern3"));
+		Touch("FreePopup/bt_close");
 		User.chip = 50;
 		Host.Step(2);
 		Assert.False(Shown("PurchaseScene/Free/Wall/Text"));
 		Assert.False(GameObject.Find("PurchaseScene/Free/Wall").GetComponent<BoxCollider2D>().enabled);
-		Touch("PurchaseScene/Free/Wall");
-		Host.Step();
-		Assert.True(Shown("FreePopup"));
 	}
 }

@@ -57,7 +57,9 @@ public static class World
 			UseShellExecute = false, RedirectStandardOutput = true });
 		server.OutputDataReceived += (s, e) => { };
 		server.BeginOutputReadLine();
-		AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (!server.HasExited) server.Kill(); };
+		EventHandler stop = (s, e) => { if (!server.HasExited) server.Kill(); };
+		AppDomain.CurrentDomain.ProcessExit += stop;
+		AppDomain.CurrentDomain.DomainUnload += stop;
 		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
 		using (WebClient probeClient = new WebClient { Proxy = new WebProxy("http://127.0.0.1:" + port) }) {
 			for (int i = 0; i < 100; i++) {

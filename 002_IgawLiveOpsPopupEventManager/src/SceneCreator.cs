@@ -105,6 +105,8 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
             this.CreateDirectories_("CommonScene", HierarchyManager, dirList.text.Split("\n"[0]));
         }
 
+        // Application.LoadLevel (the story) destroys the scenes, the cached ones too.
+        if (nowScene == null) cache.Clear();
         var oldScene = nowScene;
         //初めてのSceneなら
         if (!cache.ContainsKey(scene))
