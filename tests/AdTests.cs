@@ -9,7 +9,12 @@ using Xunit;
 
 public class AdTests
 {
-	public AdTests() { World.Boot(); }
+	// A returning player at ProdScene, past the cooldown of the interstitials that the start shows.
+	public AdTests()
+	{
+		World.StartGame();
+		Host.Run(1.1f);
+	}
 
 	static void Weights(string prefix, float admob, float amoad, float webview)
 	{

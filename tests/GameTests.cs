@@ -134,6 +134,7 @@ public class GameTests : System.IDisposable
 		Assert.Equal(1m, DM.touch);
 		Assert.Equal(1, DM.achievement["touchProd0"]);
 		Assert.Equal(se + 1, Count("[Sound] play SE0"));
+		Assert.Equal("+1", GameObject.Find("ProdScene/TouchProd/TouchProd/DamageTemplate").GetComponent<TextMesh>().text);
 		Kobito[] now = helpers.GetComponentsInChildren<Kobito>();
 		Assert.Equal(flying + 1, now.Length);
 		Kobito helper = now.Last();
