@@ -22,6 +22,19 @@ public class FrameworkTests
 	}
 
 	[Fact]
+	public void BindsKeepTheFirstOfEachKeyAndRecordUnknownOnes()
+	{
+		VelriNex.App.Init();
+		File.WriteAllText(VelriNex.App.confPath, "a,1\r\nb\nb,2\na,3\n\n");
+		VelriNex.Server.SetBind();
+		Assert.Equal("1", VelriNex.Server.GetBind("a"));
+		Assert.Equal("2", VelriNex.Server.GetBind("b"));
+		Assert.Equal(string.Empty, VelriNex.Server.GetBind("x"));
+		Assert.Equal(1, VelriNex.Server.useKeyCheck["a"]);
+		Assert.Equal(-99999, VelriNex.Server.useKeyCheck["x"]);
+	}
+
+	[Fact]
 	public void MemorizerAndUserSavesOutliveARestart()
 	{
 		Memorizer.SetString("Prod", "120.5");
