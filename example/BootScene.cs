@@ -9,7 +9,7 @@ public static class BootScene
 	public static void Build()
 	{
 		Make("DialogManager", typeof(DialogManager));
-		GameObject server = Make("ServerManager", typeof(ServerManager), go => {
+		Make("ServerManager", typeof(ServerManager), go => {
 			GameObject area = Child(go, "TextArea", false);
 			ServerManager sm = go.GetComponent<ServerManager>();
 			sm.TextArea = area;
