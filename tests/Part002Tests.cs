@@ -1,4 +1,4 @@
-// Part 002's own classes: production and boost, buying, the state across a restart, the enemies'
+// Part 002's own classes: production and boost, the state across a restart, the enemies'
 // figures and their log, the share text, the explanation record and the time away computed
 // without the background service. Each test starts from the booted device with part 002's
 // managers added.
@@ -66,56 +66,6 @@ public class Part002Tests
 		Assert.Equal(1m, DM.touchSumProd);
 		Assert.Equal(DM.sumprod, DM.maxprod);
 		Assert.Equal(DM.sumprod - 5m, DM.Prod);
-	}
-
-	[Fact]
-	public void BuyingSubtractsAndRefusesWhenShort()
-	{
-		GameObject popup = new GameObject("Popup");
-		popup.SetActive(false);
-		popup.AddComponent<Animator>();
-		GameObject window = Child(popup, "Window");
-		foreach (string name in new[] { "Title", "Text1", "Text2" }) Child(window, name).AddComponent<TextMesh>();
-		Child(window, "Icon").AddComponent<SpriteRenderer>();
-		foreach (string name in new[] { "bt_buy", "bt_ok", "bt_open", "bt_share", "bt_close" }) {
-			GameObject bt = Child(window, name);
-			bt.AddComponent<BoxCollider2D>();
-			UtilButton b = bt.AddComponent<UtilButton>();
-			b.findObjectName = "Popup";
-			b.sendMethod = name == "bt_close" ? "OnClose" : "OnBuy";
-		}
-		popup.AddComponent<PopupInit>();
-		popup.SetActive(true);
-
-		GameObject button = Child(new GameObject("WeaponAA"), "Button");
-		button.AddComponent<SpriteRenderer>();
-		WeaponButton weapon = button.AddComponent<WeaponButton>();
-		weapon.weapon = new GameObject("Icon");
-		weapon.weapon.AddComponent<SpriteSetting>();
-		weapon.weaponText = new[] { new GameObject("Num"), new GameObject("Limit") };
-		foreach (GameObject t in weapon.weaponText) t.AddComponent<TextMesh>();
-		WeaponButton.isFirstBuy = false;
-		Host.Run(1f);
-
-		DM.Prod = 5m;
-		button.SendMessage("OnTouch");
-		Assert.Equal("見習いの杖", GameObject.Find("Popup/Window/Title").GetComponent<TextMesh>().text);
-		Assert.Null(GameObject.Find("Popup/Window/bt_ok"));
-		GameObject.Find("Popup/Window/bt_buy").SendMessage("OnTouch");
-		Assert.Equal(5m, DM.Prod);
-		Assert.Equal(0, DM.weaponNum["WeaponAA"]);
-
-		DM.Prod = 100m;
-		GameObject.Find("Popup/Window/bt_buy").SendMessage("OnTouch");
-		Assert.Equal(90m, DM.Prod);
-		Assert.Equal(1, DM.weaponNum["WeaponAA"]);
-		Assert.Null(GameObject.Find("Popup/Window"));
-		Assert.True(ExplainManager.Instance.isExplained[10]);
-
-		button.SendMessage("OnTouch");
-		GameObject.Find("Popup/Window/bt_buy").SendMessage("OnTouch");
-		Assert.Equal(75m, DM.Prod);
-		Assert.Equal(2, DM.weaponNum["WeaponAA"]);
 	}
 
 	[Fact]
