@@ -9,11 +9,12 @@ using Xunit;
 
 public class AdTests
 {
-	// A returning player at ProdScene, past the cooldown of the interstitials that the start shows.
+	// A returning player at ProdScene, past AdMob's loading of its interstitials (one a second)
+	// and the cooldown of the start interstitial that it may show then.
 	public AdTests()
 	{
 		World.StartGame();
-		Host.Run(1.1f);
+		Host.Run(8f);
 	}
 
 	static void Weights(string prefix, float admob, float amoad, float webview)
@@ -78,7 +79,6 @@ public class AdTests
 	[Fact]
 	public void AdMobShowsLoadedInterstitialsAndTimesOutOnAnUnloadedOne()
 	{
-		Host.Run(8f);
 		Weights("inter_rate_" + User.languageFile + "_trans", 1, 0, 0);
 		Host.Output.Clear();
 		AdManager.ins.ShowInterstitial("trans_inter");

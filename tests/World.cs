@@ -29,6 +29,7 @@ public static class World
 		string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
 		Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Root);
+		UnityEngine.Random.InitState(1);
 		Restart();
 	}
 

@@ -51,6 +51,7 @@ namespace UnityEngine
 			try {
 				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 				request.Timeout = 15000;
+				request.KeepAlive = false;
 				string proxy = Environment.GetEnvironmentVariable("http_proxy");
 				if (!string.IsNullOrEmpty(proxy)) request.Proxy = new WebProxy(proxy);
 				if (postData != null) {
