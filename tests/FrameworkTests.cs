@@ -141,12 +141,20 @@ public class FrameworkTests
 	}
 
 	[Fact]
-	public void UtilBuildsFromLayoutsAndCachesDownloadedSprites()
+	public void UtilBuildsFromLayoutsSpinsTheIndicatorAndCachesDownloadedSprites()
 	{
 		GameObject parent = new GameObject("Parent");
 		GameObject copy = VelriNex.Util.CreateGameObject("Prefab/Filter", "MyFilter", parent.transform);
 		Assert.Same(copy, GameObject.Find("Parent/MyFilter"));
 		Assert.Null(VelriNex.Util.CreateGameObject("Prefab/Missing", "None", parent.transform));
+
+		GameObject indicator = VelriNex.Util.CreateIndicator();
+		Host.Step();
+		Assert.False(indicator.transform.Find("IndicatorBG").GetComponent<Collider2D>().enabled);
+		indicator.GetComponent<Indicator>().isUse = true;
+		Host.Run(0.25f);
+		Assert.True(indicator.transform.Find("IndicatorBG").GetComponent<Collider2D>().enabled);
+		Assert.Equal("img2", indicator.transform.Find("Indicator").GetComponent<SpriteRenderer>().sprite.name);
 
 		Assert.Null(VelriNex.Util.GetSprite("none.png", VelriNex.Util.center));
 		Directory.CreateDirectory(Application.persistentDataPath + "/Img");
