@@ -267,7 +267,9 @@ public class GameTests : System.IDisposable
 		Assert.Equal("魔法使いのツンでし", GameObject.Find("ProdScene/Title/Outline").GetComponent<TextMesh>().text);
 		Assert.Equal(3, GameObject.Find("ProdScene/Title/Outline").GetComponent<MeshRenderer>().sortingOrder);
 		Assert.Null(GameObject.Find("CommonScene/PurchaseAd"));
-		GameObject second = new GameObject("CoverManager2", typeof(SpriteRenderer), typeof(CoverManager));
+		GameObject second = new GameObject("CoverManager2");
+		second.AddComponent<SpriteRenderer>();
+		second.AddComponent<CoverManager>();
 		Host.Step();
 		Assert.True(second == null);
 

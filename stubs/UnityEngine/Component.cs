@@ -26,21 +26,10 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 
-		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-
-		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-
-		public bool CompareTag(string t) { return owner.CompareTag(t); }
-
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 
 		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.DontRequireReceiver) { owner.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -65,33 +54,12 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			System.Reflection.MethodInfo m = Engine.FindMessage(GetType(), methodName, value);
-			object r = m.Invoke(this, m.GetParameters().Length == 0 ? new object[0] : new object[] { value });
-			Coroutine c = StartCoroutine((IEnumerator)r);
-			c.methodName = methodName;
-			return c;
+			System.Reflection.MethodInfo m = Engine.FindMessage(GetType(), methodName, null);
+			return StartCoroutine((IEnumerator)m.Invoke(this, new object[0]));
 		}
 
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
-
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
-
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
-
-		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-
-		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
+		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
 	}
 }

@@ -14,31 +14,14 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public class WaitForEndOfFrame : YieldInstruction { }
-
-	public class WaitForFixedUpdate : YieldInstruction { }
-
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-
-		public object Current { get { return null; } }
-
-		public bool MoveNext() { return keepWaiting; }
-
-		public void Reset() { }
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour owner;
 		internal readonly IEnumerator routine;
-		internal string methodName;
 		internal bool done;
 		float waitUntil = -1f;
 		Coroutine child;
 		WWW request;
-		CustomYieldInstruction custom;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
@@ -51,11 +34,9 @@ namespace UnityEngine
 			if (waitUntil >= 0f && Time.time < waitUntil - 0.0001f) return false;
 			if (child != null && !child.done) return false;
 			if (request != null && !request.isDone) return false;
-			if (custom != null && custom.keepWaiting) return false;
 			waitUntil = -1f;
 			child = null;
 			request = null;
-			custom = null;
 			return true;
 		}
 
@@ -78,7 +59,6 @@ namespace UnityEngine
 					if (child.done) { child = null; continue; }
 					return;
 				}
-				if (y is CustomYieldInstruction) { custom = (CustomYieldInstruction)y; return; }
 				if (y is IEnumerator) {
 					child = Engine.StartCoroutine(owner, (IEnumerator)y);
 					if (child.done) { child = null; continue; }

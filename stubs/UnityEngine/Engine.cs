@@ -27,7 +27,6 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public string method;
 			public float due;
-			public float repeat;
 		}
 
 		internal static void Reset()
@@ -107,7 +106,7 @@ namespace UnityEngine
 						else if (b.enabled) Call(b, "OnEnable");
 					} else if (b.awoken) {
 						if (b.enabled) Call(b, "OnDisable");
-						StopCoroutines(b, x => true);
+						StopCoroutines(b);
 					}
 				}
 			}
@@ -222,24 +221,14 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
+		static void StopCoroutines(MonoBehaviour owner)
 		{
-			foreach (Coroutine c in coroutines) if (c.owner == (object)owner && which(c)) c.done = true;
+			foreach (Coroutine c in coroutines) if (c.owner == (object)owner) c.done = true;
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			invokes.Add(new Invocation { owner = owner, method = method, due = Time.time + time, repeat = repeat });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Any(i => i.owner == (object)owner && i.method == method);
+			invokes.Add(new Invocation { owner = owner, method = method, due = Time.time + time });
 		}
 
 		static bool Runs(MonoBehaviour b) { return b.IsAlive && b.awoken && b.enabled && b.gameObject.activeInHierarchy; }
@@ -265,8 +254,8 @@ namespace UnityEngine
 
 			foreach (Invocation i in invokes.ToArray()) {
 				if (i.due > Time.time) continue;
-				if (i.repeat > 0) i.due += i.repeat; else invokes.Remove(i);
-				if (i.owner == null) { invokes.Remove(i); continue; }
+				invokes.Remove(i);
+				if (i.owner == null) continue;
 				Invoke(i.owner, FindMessage(i.owner.GetType(), i.method, null), null);
 			}
 

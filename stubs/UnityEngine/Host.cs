@@ -33,7 +33,6 @@ namespace UnityEngine
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			PlayerPrefs.Reload();
 			Resources.ClearCache();
-			Input.Clear();
 			lock (Output) Output.Clear();
 			Exceptions.Clear();
 		}

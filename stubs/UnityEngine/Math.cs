@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's value types and math: Vector2, Vector3, Quaternion, Color,
-// Rect, Mathf, Random, and the attributes that scripts put on fields and classes.
+// Stand-in for the Unity engine's value types and math: Vector2, Vector3, Color, Rect, Mathf,
+// Random, and the attributes that scripts put on fields and classes.
 using System;
 
 namespace UnityEngine
@@ -44,10 +44,6 @@ namespace UnityEngine
 
 		public Vector3 normalized { get { float m = magnitude; return m > 0 ? this / m : zero; } }
 
-		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -62,31 +58,6 @@ namespace UnityEngine
 		public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
 	}
 
-	public struct Quaternion
-	{
-		public float x, y, z, w;
-
-		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-
-		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
-
-		// Only rotations about z are kept, as the game's 2D scenes use.
-		public static Quaternion Euler(float x, float y, float z)
-		{
-			double half = z * System.Math.PI / 360.0;
-			return new Quaternion(0, 0, (float)System.Math.Sin(half), (float)System.Math.Cos(half));
-		}
-
-		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
-
-		public Vector3 eulerAngles {
-			get {
-				float angle = (float)(System.Math.Atan2(z, w) * 360.0 / System.Math.PI);
-				return new Vector3(0, 0, angle < 0 ? angle + 360f : angle);
-			}
-		}
-	}
-
 	public struct Color
 	{
 		public float r, g, b, a;
@@ -97,17 +68,7 @@ namespace UnityEngine
 
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
 		public static Color black { get { return new Color(0, 0, 0, 1); } }
-		public static Color red { get { return new Color(1, 0, 0, 1); } }
 		public static Color green { get { return new Color(0, 1, 0, 1); } }
-		public static Color blue { get { return new Color(0, 0, 1, 1); } }
-		public static Color yellow { get { return new Color(1, 0.92f, 0.016f, 1); } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
-
-		public static Color Lerp(Color x, Color y, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-		}
 
 		public override string ToString() { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
 	}
@@ -121,25 +82,15 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public const float PI = (float)System.Math.PI;
-
 		public static float Pow(float f, float p) { return (float)System.Math.Pow(f, p); }
 		public static float Abs(float f) { return System.Math.Abs(f); }
-		public static float Sin(float f) { return (float)System.Math.Sin(f); }
-		public static float Cos(float f) { return (float)System.Math.Cos(f); }
-		public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
 		public static float Min(float a, float b) { return System.Math.Min(a, b); }
 		public static float Max(float a, float b) { return System.Math.Max(a, b); }
 		public static int Min(int a, int b) { return System.Math.Min(a, b); }
 		public static int Max(int a, int b) { return System.Math.Max(a, b); }
 		public static float Floor(float f) { return (float)System.Math.Floor(f); }
-		public static int FloorToInt(float f) { return (int)System.Math.Floor(f); }
-		public static int RoundToInt(float f) { return (int)System.Math.Round(f); }
-		public static int CeilToInt(float f) { return (int)System.Math.Ceiling(f); }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
-		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
-		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 	}
 
 	public static class Random
@@ -160,11 +111,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string m) { } }
 }

@@ -41,20 +41,12 @@ namespace UnityEngine
 
 		public override int GetHashCode() { return base.GetHashCode(); }
 
-		public int GetInstanceID() { return base.GetHashCode(); }
-
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
 		public static void Destroy(Object obj, float t)
 		{
 			if (obj == null) return;
 			Engine.ScheduleDestroy(obj, t);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			if (obj == null) return;
-			Engine.DestroyNow(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target)
@@ -76,17 +68,6 @@ namespace UnityEngine
 			return original;
 		}
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object copy = Instantiate(original);
-			GameObject go = copy as GameObject ?? (copy is Component ? ((Component)copy).gameObject : null);
-			if (go != null) {
-				go.transform.position = position;
-				go.transform.rotation = rotation;
-			}
-			return copy;
-		}
-
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
 		public static Object FindObjectOfType(Type type)
@@ -95,10 +76,5 @@ namespace UnityEngine
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return Engine.LiveComponents().Where(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy).Cast<Object>().ToArray();
-		}
 	}
 }

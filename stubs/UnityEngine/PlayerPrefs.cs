@@ -39,13 +39,7 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-
-		public static void DeleteAll() { Values.Clear(); Save(); }
-
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
-
-		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
 
 		public static void SetString(string key, string value) { Set(key, value); }
 
@@ -54,13 +48,6 @@ namespace UnityEngine
 			string s;
 			int v;
 			return Values.TryGetValue(key, out s) && int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			string s;
-			float v;
-			return Values.TryGetValue(key, out s) && float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
 		}
 
 		public static string GetString(string key, string defaultValue = "")

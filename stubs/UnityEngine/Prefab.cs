@@ -134,10 +134,8 @@ namespace UnityEngine
 			map[original] = go;
 			map[original.transform] = go.transform;
 			go.tag = original.tag;
-			go.layer = original.layer;
 			go.transform.localPosition = original.transform.localPosition;
 			go.transform.localScale = original.transform.localScale;
-			go.transform.localRotation = original.transform.localRotation;
 			foreach (Component c in original.components) {
 				if (c is Transform || !c.IsAlive) continue;
 				Component made = (Component)Activator.CreateInstance(c.GetType(), true);

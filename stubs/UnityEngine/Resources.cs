@@ -8,11 +8,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get { return true; } }
-	}
-
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
@@ -55,7 +50,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+		public static void UnloadUnusedAssets() { }
 	}
 
 	public class TextAsset : Object

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Transform: the parent and children, positions (a child's world
-// position is its parent's plus its local position), scale and rotation, lookups by name or path.
+// position is its parent's plus its local position), scale, lookups by name or path.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -12,14 +12,11 @@ namespace UnityEngine
 
 		public Vector3 localPosition;
 		public Vector3 localScale = Vector3.one;
-		public Quaternion localRotation = Quaternion.identity;
 
 		public Transform parent {
 			get { return parentTransform; }
 			set { SetParent(value, true); }
 		}
-
-		public void SetParent(Transform value) { SetParent(value, true); }
 
 		public void SetParent(Transform value, bool worldPositionStays)
 		{
@@ -38,28 +35,7 @@ namespace UnityEngine
 			set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
 		}
 
-		public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-
-		public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-
-		public Vector3 lossyScale {
-			get {
-				Vector3 s = parentTransform == null ? Vector3.one : parentTransform.lossyScale;
-				return new Vector3(s.x * localScale.x, s.y * localScale.y, s.z * localScale.z);
-			}
-		}
-
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-
-		public int childCount { get { return children.Count; } }
-
-		public Transform GetChild(int index) { return children[index]; }
-
-		public void Translate(Vector3 translation) { localPosition += translation; }
-
-		public void Translate(float x, float y, float z) { localPosition += new Vector3(x, y, z); }
 
 		public Transform Find(string name)
 		{
@@ -76,12 +52,6 @@ namespace UnityEngine
 		}
 
 		public Transform FindChild(string name) { return Find(name); }
-
-		public bool IsChildOf(Transform other)
-		{
-			for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true;
-			return false;
-		}
 
 		public IEnumerator GetEnumerator() { return children.FindAll(c => c.IsAlive).GetEnumerator(); }
 	}

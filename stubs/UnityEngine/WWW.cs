@@ -32,7 +32,6 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 		public string error { get; private set; }
-		public Dictionary<string, string> responseHeaders { get; private set; }
 
 		public WWW(string url) : this(url, (byte[])null) { }
 
@@ -41,7 +40,6 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData)
 		{
 			this.url = url;
-			responseHeaders = new Dictionary<string, string>();
 			Engine.requests.Add(this);
 			ThreadPool.QueueUserWorkItem(_ => Fetch(postData));
 		}
@@ -78,7 +76,6 @@ namespace UnityEngine
 
 		void Read(HttpWebResponse response)
 		{
-			foreach (string key in response.Headers.AllKeys) responseHeaders[key] = response.Headers[key];
 			using (MemoryStream m = new MemoryStream()) {
 				response.GetResponseStream().CopyTo(m);
 				body = m.ToArray();
@@ -96,14 +93,6 @@ namespace UnityEngine
 		public string text { get { return done ? Encoding.UTF8.GetString(body) : string.Empty; } }
 
 		public AudioClip GetAudioClip(bool threeD, bool stream) { return new AudioClip { name = Path.GetFileName(url) }; }
-
-		public Texture2D texture {
-			get {
-				Texture2D t = new Texture2D(2, 2);
-				t.LoadImage(bytes);
-				return t;
-			}
-		}
 
 		public void Dispose() { }
 	}
