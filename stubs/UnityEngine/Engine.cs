@@ -284,6 +284,7 @@ namespace UnityEngine
 				foreach (GameObject root in Roots()) if (!root.keepOnLoad) DestroyNow(root);
 				Application.loadedLevelName = level;
 			}
+			objects.RemoveAll(g => g.destroyed);
 		}
 	}
 }
