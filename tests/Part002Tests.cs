@@ -170,6 +170,19 @@ public class Part002Tests
 		explain = ExplainManager.Instance;
 		Assert.True(explain.isExplained[0] && explain.isExplained[10] && explain.isExplained[15]);
 		Assert.False(explain.isExplained[2] || explain.isExplained[16]);
+		Assert.Equal(string.Empty, explain.GetComponent<TextMesh>().text);
+
+		// Closed while explanation 2 is shown: the next start goes on with 3, then 4.
+		explain.Explain(2);
+		World.Restart();
+		BootScene.Build();
+		Managers();
+		explain = ExplainManager.Instance;
+		text = explain.GetComponent<TextMesh>();
+		Assert.True(explain.isExplained[3]);
+		Assert.Equal("小教授もＭＰを生み出してくれるよ", text.text);
+		explain.SendMessage("OnTouch");
+		Assert.Equal("たまったＭＰで杖を買ってみよう", text.text);
 	}
 
 	[Fact]

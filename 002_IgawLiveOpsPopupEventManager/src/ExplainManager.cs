@@ -1,11 +1,13 @@
 using UnityEngine;
+using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>
 /// The tutorial's explanations, from Resources DataFile/Explain (1 text, 2 the explanation that a
 /// touch shows next). Every one shown is recorded in isExplained, kept in PlayerPrefs
-/// ("isExplained": '1' or '0' a step). The opening story is explanation 0: it counts once the Main
-/// scene is reached. The text shows in this object's TextMesh until it is touched.
+/// ("isExplained": '1' or '0' a step); at start, the next one of a chain that a restart cut off is
+/// shown. The opening story is explanation 0: it counts once the Main scene is reached. The text
+/// shows in this object's TextMesh until it is touched.
 /// </summary>
 public class ExplainManager : SMonoBehaviour<ExplainManager>
 {
@@ -31,6 +33,15 @@ public class ExplainManager : SMonoBehaviour<ExplainManager>
 		for (int i = 0; i < record.Length; i++)
 		{
 			isExplained[i] = record[i] == '1';
+		}
+		//前回の起動で途切れた説明の続きを出す
+		foreach (KeyValuePair<string, string[]> row in tableExplain)
+		{
+			if (isExplained[int.Parse(row.Key)] && row.Value[2] != string.Empty && !isExplained[int.Parse(row.Value[2])])
+			{
+				Explain(int.Parse(row.Value[2]));
+				break;
+			}
 		}
 		isLoaded = true;
 	}
