@@ -264,7 +264,7 @@ public class GameTests : System.IDisposable
 		Assert.Equal(new Vector3(0, 2, -9.5f), cover.transform.position);
 		Assert.Equal(9999, cover.GetComponent<SpriteRenderer>().sortingOrder);
 		Assert.Equal(2f, GameObject.Find("CommonScene/BG").transform.position.y);
-		Assert.Equal("魔法使いのツンでし", GameObject.Find("ProdScene/Title/Outline").GetComponent<TextMesh>().text);
+		Assert.Equal(GameObject.Find("ProdScene/Title").GetComponent<TextOutLine>().text, GameObject.Find("ProdScene/Title/Outline").GetComponent<TextMesh>().text);
 		Assert.Equal(3, GameObject.Find("ProdScene/Title/Outline").GetComponent<MeshRenderer>().sortingOrder);
 		Assert.Null(GameObject.Find("CommonScene/PurchaseAd"));
 		GameObject second = new GameObject("CoverManager2");

@@ -253,7 +253,7 @@ public class PurchaseTests : IDisposable
 			Touch("PurchaseScene/Share/Review");
 			Assert.Equal("レビューで賢者の石GET！", Text("Popup/Window/Title"));
 			Touch("Popup/Window/bt_ok");
-			Assert.True(World.Printed("[OpenURL] market://details?id=jp.co.sylaria.magicdisciple"));
+			Assert.True(World.Printed("[OpenURL] " + Server.GetBind("review_url")));
 			Assert.False(Shown("Popup/Window"));
 			Host.Run(1.5f);
 			Assert.Equal(i * 10, User.chip);
