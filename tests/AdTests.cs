@@ -95,9 +95,17 @@ public class AdTests
 		Host.Step(3);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(AD_AdMob.ins.admobIndicator.activeSelf);
+		Host.Output.Clear();
 		Host.Step(110);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(AD_AdMob.ins.admobIndicator.activeSelf);
+		Assert.False(World.Printed("shown"));
+
+		// The timed-out type is loaded anew, so its next show plays.
+		Host.Run(1.1f);
+		AdManager.ins.ShowInterstitial("trans_inter");
+		Host.Step(3);
+		Assert.True(World.Printed("[AdMob] interstitial admob-trans-inter-unit shown"));
 	}
 
 	[Fact]
@@ -127,6 +135,11 @@ public class AdTests
 		Assert.True(World.Printed("[IGAWorks] endSession"));
 		Assert.Contains("OnBannerAdReceiveSuccess event received.", log.ToString());
 		Assert.Equal(2, Host.Output.FindAll(l => l == "[IGAWorks] startSession").Count);
+
+		// A second copy, as a scene holding one brings, goes without tearing down the live plugin.
+		new GameObject("AD_IGAWorks").AddComponent<AD_IGAWorks>();
+		Host.Step(2);
+		Assert.NotNull(IgawDisplayAd.IgawDisplayAdPlugin.OnBtnClickListener);
 	}
 
 	[Fact]
@@ -144,6 +157,11 @@ public class AdTests
 		Host.Step(3);
 		Assert.False(CARewardManager.instance.Obj_BackApp.activeSelf);
 		Assert.Null(GameObject.Find("WebViewObject/none"));
+		Host.Output.Clear();
+		Weights("banner_rate_" + User.languageFile, 0, 1, 0);
+		AdManager.ins.ShowBanner();
+		Host.Step(2);
+		Assert.True(World.Printed("[AMoAd] banner amoad-banner-sid shown"));
 
 		CARewardManager.instance.OnOpen();
 		Host.Pause();

@@ -16,6 +16,7 @@ public class FrameworkTests
 	{
 		Assert.Equal(1024m, VelriNex.Math.Pow(2m, 10));
 		Assert.Equal(999999999999999999m, VelriNex.Math.Pow(10m, 20));
+		Assert.Equal(999999999999999999m, VelriNex.Math.Pow(10m, 40));
 		Assert.Equal("500.0", VelriNex.Math.FormatFiveLength(500m));
 		Assert.Equal("1234.5万", VelriNex.Math.FormatFiveLength(12345678m));
 		Assert.Equal("1.0億", VelriNex.Math.FormatFiveLength(100000000m));
@@ -32,6 +33,15 @@ public class FrameworkTests
 		Assert.Equal(string.Empty, VelriNex.Server.GetBind("x"));
 		Assert.Equal(1, VelriNex.Server.useKeyCheck["a"]);
 		Assert.Equal(-99999, VelriNex.Server.useKeyCheck["x"]);
+
+		string lang = Environment.GetEnvironmentVariable("LANG");
+		try {
+			Environment.SetEnvironmentVariable("LANG", "ja_JP.UTF-8");
+			VelriNex.App.Init();
+		} finally {
+			Environment.SetEnvironmentVariable("LANG", lang);
+		}
+		Assert.Equal("jp", VelriNex.User.languageFile);
 	}
 
 	[Fact]
@@ -49,8 +59,9 @@ public class FrameworkTests
 		Memorizer.Load();
 		VelriNex.User.Init();
 		Assert.Equal("130", Memorizer.GetString("Prod"));
-		Assert.Equal("first", VelriNex.User.GetData("uid"));
+		Assert.Equal("second", VelriNex.User.GetData("uid"));
 		Assert.Equal(string.Empty, VelriNex.User.GetData("missing"));
+		Assert.Equal(SystemInfo.deviceUniqueIdentifier, VelriNex.User.GetDeviceID());
 
 		Memorizer.DeleteAll();
 		Assert.False(Memorizer.HasKey("Prod"));
@@ -138,6 +149,11 @@ public class FrameworkTests
 		fm.HideFilter();
 		Host.Step();
 		Assert.Null(GameObject.Find("FilterManager/Filter"));
+
+		// A second fade runs its whole time again.
+		fm.ShowFadeIn(new Color(0, 0, 0, 0), new Color(0, 0, 0, 1), 1f);
+		Host.Run(0.5f);
+		Assert.InRange(GameObject.Find("FilterManager/FadeIn").GetComponent<SpriteRenderer>().color.a, 0.45f, 0.55f);
 	}
 
 	[Fact]

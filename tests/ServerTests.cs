@@ -36,6 +36,11 @@ public class ServerTests
 		Assert.True(long.Parse(SM.time) > 1700000000L);
 		Assert.Empty(Host.Exceptions);
 
+		// A whole zip kept in the zip folder is unzipped without a download.
+		Directory.Delete(data + "/Img", true);
+		Assert.True(SM.Download(Server.APP_ROOT + "/zip/Img/Img", "Img.zip", "zip", 10));
+		Assert.NotEmpty(Directory.GetFiles(data + "/Img"));
+
 		File.WriteAllText(data + "/title.png", "kept");
 		Directory.Delete(data + "/zip", true);
 		World.Restart();
@@ -43,6 +48,18 @@ public class ServerTests
 		Assert.True(Host.RunUntil(() => SM.isServerInited, 30));
 		Assert.Equal("kept", File.ReadAllText(data + "/title.png"));
 		Assert.False(File.Exists(data + "/zip/Img_1.downloadfile"));
+
+		// A start whose settings download fails shows the error and still downloads the art.
+		string conf = App.confFileName;
+		try {
+			App.confFileName = "missing.txt";
+			World.Fresh();
+			BootScene.Build();
+			Assert.True(Host.RunUntil(() => Directory.Exists(Application.persistentDataPath + "/Img"), 30));
+		} finally {
+			App.confFileName = conf;
+		}
+		Assert.True(SM.isShowError);
 	}
 
 	[Fact]
@@ -64,7 +81,7 @@ public class ServerTests
 		SM.ChipAPI("share", 20, r => result = r);
 		Host.Step(2);
 		Assert.Null(result);
-		Assert.True(World.Printed("[Dialog] 賢者の石をGETしました!"));
+		Assert.True(World.Printed("[Dialog] 賢者の石を20個GETしました!"));
 		GameObject.Find("DialogManager").SendMessage("OnSubmit");
 		Assert.True(result);
 		Assert.Equal(50, User.chip);

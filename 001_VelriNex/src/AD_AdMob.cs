@@ -234,13 +234,15 @@ public class AD_AdMob : MonoBehaviour
                     timeoutTimer = -1f;
                     isInterstitialShow = false;
                     Time.timeScale = 1;
-                    // The timed-out ad is destroyed but stays in the dictionary; the IsLoaded
-                    // check below still runs on it this frame.
+                    // The timed-out ad is destroyed and its type loaded anew for a later show;
+                    // nothing is shown this frame.
                     interstitial[AdManager.ins.interstitial_type].Destroy();
+                    RequestInterStitial( AdManager.ins.interstitial_type );
                     if ( !isIndicatorCheck ) {
                         admobIndicator.SetActive( false );
                     }
                     AdManager.ins.HideInterstitial();
+                    continue;
                 }
             }
 
@@ -342,10 +344,9 @@ public class AD_AdMob : MonoBehaviour
             return;
         }
 
-        // The unit just shown is reloaded so the same type can be shown again.
+        // The unit just shown is reloaded so the same type can be shown again; its key stays
+        // pending until an interstitial has loaded, so a failed reload is tried once more.
         RequestInterStitial( nowInterKey );
-
-        nowInterKey = string.Empty;
 
         print ("HandleInterstitialClosed event received");
     }
@@ -394,6 +395,9 @@ public class AD_AdMob : MonoBehaviour
     private void HandleAdLoaded(object sender, System.EventArgs e)
     {
         print ("HandleInterstitialLoaded event received.");
+        if ( sender is InterstitialAd ) {
+            nowInterKey = string.Empty;
+        }
     }
 
  }

@@ -214,8 +214,12 @@ public class AD_IGAWorks : MonoBehaviour {
             nativeAd.destroyAd();
         }
 
-        // The display-ad plugin is torn down last, after every ad has released its handlers.
-        IgawDisplayAd.IgawDisplayAdPlugin.destroy();
+        // The display-ad plugin is torn down last, after every ad has released its handlers, and
+        // only by the kept instance: a duplicate destroyed in Awake leaves it to the live one.
+        if (instance == this)
+        {
+            IgawDisplayAd.IgawDisplayAdPlugin.destroy();
+        }
 	}
 
 	#region Banner Event Callback

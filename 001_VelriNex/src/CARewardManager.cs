@@ -67,6 +67,10 @@ public class CARewardManager : MonoBehaviour {
         Obj_BackApp.SetActive(false);
         // Unity's null check on a destroyed object lets OnOpen build a new web view.
         if(w != null) Destroy(w.gameObject);
+        // Banners paused by OnOpen come back.
+        if(AdManager.ins != null) {
+            AdManager.ins.ResumeShowingBanner();
+        }
     }
 
     void OnApplicationPause (bool pauseStatus){

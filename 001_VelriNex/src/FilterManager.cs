@@ -76,6 +76,7 @@ public class FilterManager : SMonoBehaviour<FilterManager> {
 		goalColor = goal;
 		isFade = true;
 		fadeTime = timer;
+		fadeTimer = 0.0f;
 		
 		fadein = (GameObject)Instantiate(filterPrefab);
 		fadein.name = "FadeIn";

@@ -166,7 +166,7 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
                     if (m_deltaChip > 0 && dc > 0)
                     {
                         DialogManager.instance.SetLabel("YES", "NO", "CLOSE");
-                        DialogManager.instance.ShowSubmitDialog(string.Format("賢者の石をGETしました!"
+                        DialogManager.instance.ShowSubmitDialog(string.Format("賢者の石を{0}個GETしました!"
                             , m_deltaChip + dc), (bool res) =>
                             {
                                 callback(true);
@@ -176,7 +176,7 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
                     else if (m_deltaChip > 0)
                     {
                         DialogManager.instance.SetLabel("YES", "NO", "CLOSE");
-                        DialogManager.instance.ShowSubmitDialog(string.Format("賢者の石をGETしました!"
+                        DialogManager.instance.ShowSubmitDialog(string.Format("賢者の石を{0}個GETしました!"
                             , m_deltaChip), (bool res) =>
                             {
                                 callback(true);
@@ -186,7 +186,7 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
                     else if (dc > 0)
                     {
                         DialogManager.instance.SetLabel("YES", "NO", "CLOSE");
-                        DialogManager.instance.ShowSubmitDialog(string.Format("賢者の石をGETしました!"
+                        DialogManager.instance.ShowSubmitDialog(string.Format("賢者の石を{0}個GETしました!"
                             , dc), (bool res) =>
                             {
                                 callback(true);
@@ -357,8 +357,11 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
             return;
         }
 
-        if (isShowError)
+        // After an earlier error a failed download ends quietly; a good one is still kept.
+        if (isShowError && www.error != null)
         {
+            www.Dispose();
+            status = 0;
             return;
         }
 
@@ -446,7 +449,7 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
                 //zip持ってる
                 //解凍しちゃう
                 status = 0;
-                Zipper.UnZip(ziproot + ".zip", 0);
+                Zipper.UnZip(Application.persistentDataPath + "/zip/" + name, 0);
                 return true;
 
             }
@@ -566,6 +569,7 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
                 text.Add(file, www.text);
             }
         }
+        www.Dispose();
     }
 
 
@@ -593,6 +597,7 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
                 isShowError = true;
             }
         }
+        www.Dispose();
     }
 
     /// <summary>
@@ -691,6 +696,7 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
                 isShowError = true;
             }
         }
+        www.Dispose();
     }
     //Server client
 
@@ -709,6 +715,7 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
                 text.Add(file, www.text);
             }
         }
+        www.Dispose();
     }
     public IEnumerator DownloadBGM(string path, string file)
     {
@@ -916,6 +923,9 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
         csEncrypt.FlushFinalBlock();
 
         Encrypted = msEncrypt.ToArray();
+        csEncrypt.Dispose();
+        Encryptor.Dispose();
+        RijndaelCipher.Dispose();
 
         return (System.Convert.ToBase64String(Encrypted));
     }

@@ -72,7 +72,7 @@ namespace UnityEngine
 				case "android.content.Intent": return new JavaIntent();
 				case "com.unity3d.player.UnityPlayer": return new JavaUnityPlayer();
 				case "com.sylaria.adlibrary.IntentGP": return new JavaIntentGP();
-				case "android.telephony.TelephonyManager": return new JavaTelephonyManager();
+				case "android.telephony.TelephonyManager": throw new InvalidOperationException("TelephonyManager has no public constructor");
 				case "com.ikusei.androidnotification.IkuseiNotification": return JavaNotificationService.instance;
 				case "com.igaworks.displayad.unity.IgawDisplayAdBannerPlugin": return new JavaIgawBanner();
 			}
@@ -158,6 +158,7 @@ namespace UnityEngine
 				Host.Print("[Share sheet] " + intent.action + " " + intent.type + ": " + text);
 				return null;
 			}
+			if (method == "getSystemService" && (string)args[0] == "phone") return new JavaTelephonyManager();
 			return base.Call(method, args);
 		}
 	}

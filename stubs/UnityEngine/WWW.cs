@@ -62,8 +62,8 @@ namespace UnityEngine
 			} catch (WebException e) {
 				HttpWebResponse response = e.Response as HttpWebResponse;
 				if (response != null) {
-					using (response) Read(response);
 					error = (int)response.StatusCode + " " + response.StatusDescription;
+					using (response) Read(response);
 				} else {
 					error = e.Message;
 				}

@@ -28,13 +28,12 @@ namespace VelriNex
 		public static int MAX_TUTORIAL = 50;
 
 		/// <summary>
-		/// Server.SetBind reads User.language, which User.Init sets afterwards, so on this call the
-		/// language choice falls back to English.
+		/// User.Init sets User.language before Server.SetBind reads it for the language choice.
 		/// </summary>
 		public static void Init(){
 			confPath = Application.persistentDataPath + "/" + confFileName;
-			Server.SetBind();
 			User.Init();
+			Server.SetBind();
 		}
 
 		public static GameObject uiEventNowTouchObj;

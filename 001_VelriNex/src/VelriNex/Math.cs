@@ -24,23 +24,31 @@ namespace VelriNex
         public static decimal Pow(decimal x, ulong n)
         {
             decimal ret = new decimal(1);
-            while (n > 0)
+            try
             {
-                if (n % 2 != 0)
+                while (n > 0)
                 {
-                    ret *= x;
-                    n--;
+                    if (n % 2 != 0)
+                    {
+                        ret *= x;
+                        n--;
+                    }
+                    else
+                    {
+                        x *= x;
+                        n >>= 1;
+                    }
+                    if (ret > 999999999999999999m)
+                    {
+                        ret = 999999999999999999m;
+                        break;
+                    }
                 }
-                else
-                {
-                    x *= x;
-                    n >>= 1;
-                }
-                if (ret > 999999999999999999m)
-                {
-                    ret = 999999999999999999m;
-                    break;
-                }
+            }
+            catch (System.OverflowException)
+            {
+                // x or ret passed decimal's range, far above the cap.
+                ret = 999999999999999999m;
             }
             return ret;
         }

@@ -70,10 +70,11 @@ namespace VelriNex
 			File.WriteAllText(confPath,t);
 		}
 		/// <summary>
-		/// An existing key keeps its old value; only new keys are added.
+		/// An existing key takes the new value; a new key is added.
 		/// </summary>
 		public static void SetData(string key, string val){
 			if(savedata.ContainsKey(key)){
+				savedata[key] = val;
 			}else{
 				savedata.Add(key, val);
 			}
@@ -88,8 +89,13 @@ namespace VelriNex
 		}
     public static string GetDeviceID()
     {
-	    AndroidJavaObject TelephonyManager = new AndroidJavaObject( "android.telephony.TelephonyManager" );
-	    return TelephonyManager.Call<string> ("getDeviceId");
+	    // The telephony manager is the activity's "phone" system service; it has no public constructor.
+	    using (AndroidJavaClass unityPlayer = new AndroidJavaClass( "com.unity3d.player.UnityPlayer" ))
+	    using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject> ("currentActivity"))
+	    using (AndroidJavaObject TelephonyManager = activity.Call<AndroidJavaObject> ("getSystemService", "phone"))
+	    {
+		    return TelephonyManager.Call<string> ("getDeviceId");
+	    }
     }
   }
 }
