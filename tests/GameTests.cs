@@ -105,9 +105,12 @@ public class GameTests : System.IDisposable
 		Assert.True(status == null);
 
 		sc.CreateDirectories("PurchaseScene");
+		Host.Step();
 		sc.CreateDirectories("PurchaseScene");
+		Host.Step();
 		Assert.Single(Host.Objects(), g => g.name == "PurchaseScene");
 		Assert.True(prod.activeSelf);
+		Assert.Null(GameObject.Find("FilterManager/Indicator"));
 
 		sc.BackDirectories("StatusScene");
 		GameObject purchase = GameObject.Find("PurchaseScene");
@@ -117,6 +120,19 @@ public class GameTests : System.IDisposable
 		Assert.Equal("PurchaseScene", sc.nowScene.name);
 		Assert.Null(GameObject.Find("StatusScene"));
 		Assert.Equal(2, Global.interstitial_cnt);
+
+		// A layout three folders deep is loaded by its whole path.
+		string data = Application.persistentDataPath + "/data";
+		System.IO.Directory.CreateDirectory(data + "/Resources/Deep/A/B");
+		System.IO.File.WriteAllText(data + "/Resources/Deep/A/B/Leaf.prefab", "{\"name\": \"Leaf\", \"active\": true}");
+		System.Environment.SetEnvironmentVariable("UNITY_DATA_PATH", data);
+		try {
+			sc.dirList = new TextAsset(System.Text.Encoding.UTF8.GetBytes("Deep/A\nDeep/A/B\nDeep/A/B/Leaf.prefab"));
+			sc.BackDirectories("Deep");
+		} finally {
+			System.Environment.SetEnvironmentVariable("UNITY_DATA_PATH", World.Root);
+		}
+		Assert.NotNull(GameObject.Find("Deep/A/B/Leaf"));
 	}
 
 	[Fact]

@@ -65,6 +65,9 @@ public class PurchaseTests : IDisposable
 		Assert.Equal(10, DM.weaponLimit["WeaponAA"]);
 		Buy("WeaponAuto1");
 		Assert.Equal(1, DM.itemNum["WeaponAuto1"]);
+		Touch("Popup/Window/bt_buy");
+		Assert.Equal(2, DM.itemNum["WeaponAuto1"]);
+		Assert.Contains("所持数:2", Text("Popup/Window/Text1"));
 		float energy = DM.energy;
 		Buy("Sword1");
 		Assert.Equal(energy + 10f, DM.energy);
@@ -194,6 +197,9 @@ public class PurchaseTests : IDisposable
 	{
 		Open("PurchaseScene");
 		Touch("PurchaseScene/BoostStart/BoostStart");
+		Touch("BoostPopup/Popup/bt_close");
+		Host.Step();
+		Assert.True(Shown("BoostPopup") && Shown("FilterManager/Filter"));
 		Host.Run(1f);
 		int shakes = Count("SE2");
 		Touch("BoostPopup/Popup/bt_buy1");

@@ -286,10 +286,10 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
                     for (j = 0; j < weapons.Length; j++)
                     {
                         //武器リストにデータがあるかどうか
-                        if (DM.weaponNum.ContainsKey(weapons[j]))
+                        if (DM.weaponNum.ContainsKey(weapons[j]) || j == weapons.Length - 1)
                         {
                             //武器数が0以上かどうか
-                            if (DM.weaponNum[weapons[j]] > 0)
+                            if (DM.weaponNum.ContainsKey(weapons[j]) && DM.weaponNum[weapons[j]] > 0)
                             {
                                 DM.weaponNum[weapons[j]] -= 1;
                                 DM.logID = DM.PushEnemyLog(key, status[1], 0, 0);

@@ -6,8 +6,9 @@ public class Close : MonoBehaviour {
 	
 	void OnTouch()
 	{
-		// The filter is hidden here even when OnClose returns early during an animation.
-		SMonoBehaviour<FilterManager>.Instance.HideFilter();
+		// The filter stays while an animation plays, as the popup does (OnClose returns early).
+		if(!Popup.GetComponent<BoostPopup>().isAnim)
+			SMonoBehaviour<FilterManager>.Instance.HideFilter();
 		Popup.GetComponent<BoostPopup>().OnClose();
 	}
 }

@@ -349,6 +349,8 @@ public class ItemButton : MonoBehaviour {
 		SM.PlaySE (1);
 		// Re-lays the grandparent grid so the tile positions match the current table.
 		transform.parent.transform.parent.GetComponent<TuneUpItem>().PutItemButton();
-		PopupInit.Instance.OnClose(false);
+		// Type 4 keeps its popup, refreshed above.
+		if(type!=4)
+			PopupInit.Instance.OnClose(false);
 	}
 }

@@ -87,6 +87,7 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
 
         if (nowScene != null && nowScene.name == scene)
         {
+            FM.HideIndicator();
             return;
         }
 
@@ -189,7 +190,7 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
                 child.transform.parent = parent.transform;
                 child.name = name;
 
-                CreateDirectories_(name, child, fileList_.ToArray(), dir + "/" + name);
+                CreateDirectories_(name, child, fileList_.ToArray(), relativePath + "/" + name);
 
             }
         }

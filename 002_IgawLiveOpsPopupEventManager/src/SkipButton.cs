@@ -29,6 +29,7 @@ public class SkipButton : MonoBehaviour
 		// level name is Main.
 		if (Application.loadedLevelName == "Main")
 		{
+			isTransMain = false;
 			SoundManager.Instance.PlayBGM(0);
 			SceneCreator.Instance.CreateDirectories("ProdScene");
             StoryManager.Instance.OnEndStory();
