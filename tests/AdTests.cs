@@ -1,4 +1,4 @@
-// Part 001 jobs after the boot sync: the ads policy and its networks, the offer wall, review
+// The framework after the boot sync: the ads policy and its networks, the offer wall, review
 // prompts.
 using System;
 using System.Security.Cryptography;

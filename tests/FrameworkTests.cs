@@ -1,5 +1,5 @@
-// Part 001 rules that need no server: numbers, saves, the sliced unzip, the background service's
-// reply, overlays and the native memory callback.
+// The framework's rules that need no server: numbers, saves, the sliced unzip, the background
+// service's reply, overlays and the native memory callback.
 using System;
 using System.IO;
 using System.IO.Compression;

@@ -1,6 +1,5 @@
-// Part 002's start, story, scenes, tapping, growth, background progress, auto save and visual
-// helpers (jobs 16-20, 28, 30, 31), each booted as the example does and driven as the player or
-// the device would.
+// The game's start, story, scenes, tapping, growth, background progress, auto save and visual
+// helpers, each booted as the example does and driven as the player or the device would.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 21-27 and 29: the PurchaseScene (items, weapons, boost, shares, review, free rewards) and
+// The PurchaseScene (items, weapons, boost, shares, review, free rewards) and
 // the StatusScene (boards, enemy log, achievements), played through the layouts as the example
 // plays them: touches are OnTouch messages, the popup's buttons are its UtilButtons.
 using System;

@@ -1,4 +1,4 @@
-// Jobs against the game server stand-in: the boot sync, chips, the daily share limit, downloads
+// Against the game server stand-in: the boot sync, chips, the daily share limit, downloads
 // kept for callers, and the SNS reward, with the error paths that the code checks.
 using System;
 using System.Collections;

@@ -1,16 +1,16 @@
-// Part 002's own classes: production and boost, the state across a restart, the enemies'
+// The game's state: production and boost, the state across a restart, the enemies'
 // figures and their log, the share text, the explanation record and the time away computed
-// without the background service. Each test starts from the booted device with part 002's
+// without the background service. Each test starts from the booted device with the game's
 // managers added.
 using System;
 using UnityEngine;
 using Xunit;
 
-public class Part002Tests
+public class GameStateTests
 {
 	DataManager DM;
 
-	public Part002Tests()
+	public GameStateTests()
 	{
 		World.Boot();
 		Managers();
