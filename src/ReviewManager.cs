@@ -162,8 +162,8 @@ public class ReviewManager : MonoBehaviour {
 	/// </summary>
 	public void CheckPoint_Stage(int stage){
 		if(!isInit) Debug.LogError("初期化する前に呼ばれています.");
-		string[] stark = review_or_mailto_stage.Split("|"[0]);
-		foreach(string set in stark){
+		string[] entries = review_or_mailto_stage.Split("|"[0]);
+		foreach(string set in entries){
 			int s = 0;
 			int.TryParse(set, out s);
 			if (s == stage) {
@@ -176,8 +176,8 @@ public class ReviewManager : MonoBehaviour {
 	/// </summary>
 	public void CheckPoint_Key(string key){
 		if(!isInit) Debug.LogError("初期化する前に呼ばれています.");
-		string[] stark = review_or_mailto_stage.Split("|"[0]);
-		foreach(string set in stark){
+		string[] entries = review_or_mailto_stage.Split("|"[0]);
+		foreach(string set in entries){
 			if (set == key) {
 				Unlock("use_stage");
 			}
@@ -188,8 +188,8 @@ public class ReviewManager : MonoBehaviour {
 	/// </summary>
 	public void CheckPoint_CharaBuy(int id,int num){
 		if(!isInit) Debug.LogError("初期化する前に呼ばれています.");
-		string[] stark = review_or_mailto_chara.Split("|"[0]);
-		foreach(string set in stark){
+		string[] entries = review_or_mailto_chara.Split("|"[0]);
+		foreach(string set in entries){
 			int i = 0;
 			int n = 0;
 			if (set.Split("/"[0]).Length < 2) continue;

@@ -147,14 +147,14 @@ public class StoryManager : SMonoBehaviour<StoryManager>
 		storyNum = num;
 	}
 
-	float dummy;
+	float nextY;
 
 	//上下スワイプでストーリーが移動する
 	public void OnSlide(float dy)
 	{
 		// A swipe is applied only if the result stays inside topY through bottomY.
-		dummy = CS.y - dy;
-		if (dummy >= topY && dummy <= bottomY)
+		nextY = CS.y - dy;
+		if (nextY >= topY && nextY <= bottomY)
 		{
 			CS.y -= dy;
 		}

@@ -99,9 +99,8 @@ public class UtilButton : MonoBehaviour {
 			return;
 
 		bool isDonwn = Input.GetMouseButtonDown (0);
-		// Despite its name this is true while the button is held, not on release.
-		bool isUp = Input.GetMouseButton (0);
-		if (!isDonwn && !isUp) {
+		bool isHeld = Input.GetMouseButton (0);
+		if (!isDonwn && !isHeld) {
 			if (sr != null)
 				sr.color = highlightedColor;
 		} else if (isDonwn) {

@@ -89,11 +89,11 @@ namespace VelriNex
 		/// Logs each key with its use count as "key,count" lines.
 		/// </summary>
 		public static void KeyCheck(){
-			StringBuilder ato = new StringBuilder();
+			StringBuilder lines = new StringBuilder();
 			foreach(var a in useKeyCheck){
-				ato.AppendLine(a.Key+","+a.Value);
+				lines.AppendLine(a.Key+","+a.Value);
 			}
-			Debug.Log(ato.ToString());
+			Debug.Log(lines.ToString());
 		}
 	}
 }

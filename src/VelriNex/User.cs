@@ -40,8 +40,8 @@ namespace VelriNex
 			if(!File.Exists(confPath)){ File.WriteAllText(confPath,String.Empty); }
 			var t = File.ReadAllText(confPath);
 			savedata = new Dictionary<string, string>();
-			string[] ato = t.Split("\n"[0]);
-			foreach(var a in ato){
+			string[] lines = t.Split("\n"[0]);
+			foreach(var a in lines){
 				string[] dd = a.Split(","[0]);
 				string key = dd[0];
 				if(key == String.Empty) continue;
