@@ -274,7 +274,7 @@ public class AdManager : MonoBehaviour {
         while (true) {
             yield return new WaitForSeconds(1.0f);
             ShowBanner();
-            yield return new WaitForSeconds((float)bannerAdSwitchingSeconds);
+            yield return new WaitForSeconds(bannerAdSwitchingSeconds);
         }
     }
 

@@ -127,7 +127,7 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
                 yield return new WaitForSeconds(0.1f);
             }
             Debug.Log("Device Device BackGroundInterval: " + (NM.background_interval));
-            Debug.Log("Device ServerTime - DeviceTime = " + (DM.onResumeTime - DM.onPauseTime - (double)NM.background_interval));
+            Debug.Log("Device ServerTime - DeviceTime = " + (DM.onResumeTime - DM.onPauseTime - NM.background_interval));
 
             //サーバー落ちた、または制限時間超え
             if (NM.background_interval - (DM.onResumeTime - DM.onPauseTime) >= 60 || NM.background_interval <= -60)

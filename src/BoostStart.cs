@@ -70,7 +70,7 @@ public class BoostStart : MonoBehaviour
 		// This call is not awaited, so the popup may open before the server data arrives.
 		StartCoroutine(ServerManager.Instance.ServerToLocal(false));
 		
-		GameObject BoostPopup = (GameObject)Instantiate(Resources.Load("PurchaseScene/BoostStart/BoostPopup")) as GameObject;
+		GameObject BoostPopup = (GameObject)Instantiate(Resources.Load("PurchaseScene/BoostStart/BoostPopup"));
 		BoostPopup.name = "BoostPopup";
 		BoostPopup.SetActive(true);
 		

@@ -45,7 +45,7 @@ public class FilterManager : SMonoBehaviour<FilterManager> {
 		if(filter != null) {
 			return;
 		}
-		filter = (GameObject)Instantiate(filterPrefab);
+		filter = Instantiate(filterPrefab);
 		filter.name = "Filter";
 		filter.transform.parent = this.transform;
 		filter.GetComponent<CommonSetting>().z = z;
@@ -59,7 +59,7 @@ public class FilterManager : SMonoBehaviour<FilterManager> {
 		if(indicator != null) {
 			return;
 		}
-		indicator = (GameObject)Instantiate(indicatorPrefab);
+		indicator = Instantiate(indicatorPrefab);
 		indicator.name = "Indicator";
 		indicator.transform.parent = this.transform;
 
@@ -78,7 +78,7 @@ public class FilterManager : SMonoBehaviour<FilterManager> {
 		fadeTime = timer;
 		fadeTimer = 0.0f;
 		
-		fadein = (GameObject)Instantiate(filterPrefab);
+		fadein = Instantiate(filterPrefab);
 		fadein.name = "FadeIn";
 		fadein.transform.parent = this.transform;
 		// Placed 2 units in front of the main camera's z so the fade covers the scene.

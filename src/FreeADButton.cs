@@ -38,7 +38,7 @@ public class FreeADButton : MonoBehaviour {
 		if(!ExplainManager.Instance.isExplained[17])
 			return;
 		
-		GameObject FreePopup = (GameObject)Instantiate(Resources.Load("Prefab/FreePopup")) as GameObject;
+		GameObject FreePopup = (GameObject)Instantiate(Resources.Load("Prefab/FreePopup"));
 		FreePopup.name = "FreePopup";
 	}
 }

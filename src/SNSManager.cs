@@ -18,7 +18,7 @@ public class SNSManager : SMonoBehaviour<SNSManager> {
 	public void OnPostFacebook(string status) {
 		if (string.Equals(status, "OK")) {
 			Debug.Log("OnPostFacebook OK");
-			StartCoroutine(ServerManager.Instance.limitCallShare((Action<bool>)((resLimitCallShare) => {
+			StartCoroutine(ServerManager.Instance.limitCallShare((resLimitCallShare) => {
 				// The reward depends on the server allowing another share.
 				if( resLimitCallShare == true ) {
 					Debug.Log ("OnPostFacebook OK boost:" + App.isPostBoost);
@@ -29,7 +29,7 @@ public class SNSManager : SMonoBehaviour<SNSManager> {
 					}
 				}
 				App.isPostBoost = false;
-			})));
+			}));
 		} else if (string.Equals(status, "Cancel")) {
 			Debug.Log("OnPostFacebook Cancel");
 			App.isPostBoost = false;
@@ -45,7 +45,7 @@ public class SNSManager : SMonoBehaviour<SNSManager> {
 	public void OnPostTwitter(string status) {
 		if (string.Equals(status, "OK")) {
 			Debug.Log("OnPostTwitter OK");
-			StartCoroutine(ServerManager.Instance.limitCallShare((Action<bool>)((resLimitCallShare) => {
+			StartCoroutine(ServerManager.Instance.limitCallShare((resLimitCallShare) => {
 				if( resLimitCallShare == true ) {
 					Debug.Log ("OnPostTwitter OK boost:" + App.isPostBoost);
 					if ( App.isPostBoost == true ) {
@@ -54,7 +54,7 @@ public class SNSManager : SMonoBehaviour<SNSManager> {
 					}
 				}
 				App.isPostBoost = false;
-			})));
+			}));
 		} else if (string.Equals(status, "Cancel")) {
 			Debug.Log("OnPostTwitter Cancel");
 			App.isPostBoost = false;

@@ -179,7 +179,7 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
                 //アクティブ状態なら複製(Instantiate)する
                 if (child.activeSelf)
                 {
-                    var obj = Instantiate(child) as GameObject;
+                    var obj = Instantiate(child);
                     obj.transform.parent = parent.transform;
                     obj.name = Path.GetFileNameWithoutExtension(path);
                 }

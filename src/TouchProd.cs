@@ -45,8 +45,8 @@ public class TouchProd : MonoBehaviour {
 
 		// x and y are pixel offsets from the base top-left corner; y grows downward, so it is
 		// subtracted.
-		v = new Vector2(Global.BaseTopLeftX + (float)x/Global.PixelToUnits,
-								Global.BaseTopLeftY - (float)y/Global.PixelToUnits);
+		v = new Vector2(Global.BaseTopLeftX + x/Global.PixelToUnits,
+								Global.BaseTopLeftY - y/Global.PixelToUnits);
 		transform.position = new Vector3(v.x, v.y, z);
 		
 		// The normal and 90 percent scales are captured here, once the position is set up.
@@ -68,8 +68,8 @@ public class TouchProd : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		v = new Vector2(Global.BaseTopLeftX + (float)x/Global.PixelToUnits,
-								Global.BaseTopLeftY - (float)y/Global.PixelToUnits);
+		v = new Vector2(Global.BaseTopLeftX + x/Global.PixelToUnits,
+								Global.BaseTopLeftY - y/Global.PixelToUnits);
 		if(isCameraFollow)
 		v.y += Camera.main.transform.position.y;
 		transform.position = new Vector3(transform.position.x,
@@ -200,7 +200,7 @@ public class TouchProd : MonoBehaviour {
 	{
 		for(int i = 0; i < num; ++i)
 		{
-			GameObject k = (GameObject)GameObject.Instantiate(kobito);
+			GameObject k = GameObject.Instantiate(kobito);
 			k.transform.parent = transform.parent;
 			float r = Random.Range(-2.4f, 2.4f);
 			k.transform.position = new Vector3(r,

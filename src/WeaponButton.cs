@@ -76,7 +76,7 @@ public class WeaponButton : MonoBehaviour {
 		weaponLimit = (DM.weaponLimit[key]==0)?int.Parse(DM.TableWeaponAt(key)[5]):DM.weaponLimit[key];
 		// cost = costInit * costUP^weaponNum, e.g. 100 * 1.5^2 = 225; computed in float, so large
 		// values lose precision.
-		cost = costInit * (decimal)Mathf.Pow((float)costUP,(float)weaponNum);
+		cost = costInit * (decimal)Mathf.Pow((float)costUP,weaponNum);
 	}
 
 	void SaveData(){

@@ -60,13 +60,13 @@ namespace VelriNex
             do
             {
                 steps++;
-                x /= (decimal)10000;
+                x /= 10000;
             }
-            while (System.Math.Floor(x) != (decimal)0);
+            while (System.Math.Floor(x) != 0);
 
-            x *= (decimal)100000;
+            x *= 100000;
             x = System.Math.Floor(x);
-            x /= (decimal)10;
+            x /= 10;
 
             if (formatUnit.Length <= steps)
                 return x.ToString() + "?";

@@ -16,7 +16,7 @@ namespace VelriNex
                 Debug.Log("Not Found Prefab :" + path);
                 return obj;
             }
-            GameObject instance = GameObject.Instantiate(obj) as GameObject;
+            GameObject instance = GameObject.Instantiate(obj);
             instance.name = name;
             instance.transform.parent = parent;
             return instance;
@@ -29,7 +29,7 @@ namespace VelriNex
                 GameObject.Destroy(App.indicator);
             }
 
-            App.indicator = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Indicator")) as GameObject;
+            App.indicator = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Indicator"));
             App.indicator.name = "Indicator";
             return App.indicator;
         }
