@@ -89,7 +89,7 @@ public class Achievement : MonoBehaviour {
 			// last, e.g. after 5 icons it moves down (4/4)*110 + 110 = 220.
 			if(thisType!=oldType&&thisType!=0){
 				oldType = thisType;
-				y+=((countType-1)/xMax)*ySpace+110;
+				y+=((countType-1)/xMax)*ySpace+ySpace;
 				countType=1;
 			}else{
 				countType++;

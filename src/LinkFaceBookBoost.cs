@@ -31,7 +31,7 @@ public class LinkFaceBookBoost : MonoBehaviour
         	// and otherwise the normal one is used.
         	string pathL = PopupInit.Instance.path.Replace(".png", "L.png");
         	Debug.Log(pathL);
-        	Sprite sprite = Util.GetSprite(pathL, new Vector2(0.5f, 0.5f));
+        	Sprite sprite = Util.GetSprite(pathL, Util.center);
         	if(sprite != null)
         	Intent.OnPostToFacebook(
 			text,

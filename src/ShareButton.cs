@@ -67,7 +67,7 @@ public class ShareButton : MonoBehaviour
             // is missing.
             string path = PopupInit.Instance.path.Replace(".png", "L.png");
             Debug.Log(path);
-            Sprite sp = VelriNex.Util.GetSprite(path, new Vector2(0.5f, 0.5f));
+            Sprite sp = VelriNex.Util.GetSprite(path, VelriNex.Util.center);
 
             if(sp != null)
             {

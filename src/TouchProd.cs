@@ -85,9 +85,9 @@ public class TouchProd : MonoBehaviour {
 			if(isHide == false)
 			{
 				y = y + 50;
-				if(y > 800.0f)
+				if(y > Global.BaseScreenHeight)
 				{
-					y = 800.0f;
+					y = Global.BaseScreenHeight;
 					isHide = true;
 					isAppear = false;
 				}
@@ -202,7 +202,7 @@ public class TouchProd : MonoBehaviour {
 		{
 			GameObject k = GameObject.Instantiate(kobito);
 			k.transform.parent = transform.parent;
-			float r = Random.Range(-2.4f, 2.4f);
+			float r = Random.Range(Global.BaseTopLeftX, -Global.BaseTopLeftX);
 			k.transform.position = new Vector3(r,
 												k.transform.position.y,
 												k.transform.position.z);
