@@ -130,7 +130,7 @@ public class EnemyLogButton : MonoBehaviour
 				u = "京";
 			}
 
-			tm.text = "-" + sendVal.ToString("N0") + string.Empty + u + "ＭＰ";
+			tm.text = "-" + sendVal.ToString("N0") + u + "ＭＰ";
 		}
 		return true;
 	}

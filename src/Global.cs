@@ -54,6 +54,6 @@ public static class Global
 		isEditor = false;
 		isAndroid = true;
 		isIPhone = false;
-		STREAMING_PATH = string.Empty + Application.streamingAssetsPath;
+		STREAMING_PATH = Application.streamingAssetsPath;
 	}
 }

@@ -23,7 +23,7 @@ public static class Intent {
 			intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
 			// Text and url are joined with no separator here, unlike the plugin branch which
 			// inserts a space.
-			intentObject.Call<AndroidJavaObject>("putExtra", "android.intent.extra.TEXT", string.Empty + text + string.Empty + url);
+			intentObject.Call<AndroidJavaObject>("putExtra", "android.intent.extra.TEXT", text + url);
 			intentObject.Call<AndroidJavaObject>("setType", "text/plain");
 			currentActivity.Call("startActivity", intentObject);
 			intentObject.Dispose();

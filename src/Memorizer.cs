@@ -42,7 +42,7 @@ public static class Memorizer{
 		// A key or value containing a comma or newline produces lines Load will skip or split
 		// wrongly.
 		foreach(KeyValuePair<string, string> kvp in list){
-			fileContents = fileContents + string.Empty + kvp.Key + "," + kvp.Value + "\n";
+			fileContents = fileContents + kvp.Key + "," + kvp.Value + "\n";
 		}
 		File.WriteAllText(SAVE_FILEPATH, fileContents, System.Text.Encoding.UTF8);
 	}

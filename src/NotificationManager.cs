@@ -38,13 +38,11 @@ public class NotificationManager : SMonoBehaviour<NotificationManager>{
 			double dmaxprod = (double)maxprod;
 			double dspeed = (double)speed;
 			double dprod = (double)prod;
-			float fenergy = energy;
-			float fdamage = damage;
 			isSetBackParamater = false;
 			foreach(string m in message) Debug.Log(m);
-			Debug.Log("" + dmaxprod + "," + dspeed + "," + dprod + "," + fenergy + "," + fdamage);
+			Debug.Log("" + dmaxprod + "," + dspeed + "," + dprod + "," + energy + "," + damage);
 			// Decimals go across as doubles, since the Java side receives primitive values.
-			m_plugin.Call("startService", have, interval, dmaxprod, dspeed, dprod, fenergy, fdamage, isTwoParamater, enemyInfo, message);
+			m_plugin.Call("startService", have, interval, dmaxprod, dspeed, dprod, energy, damage, isTwoParamater, enemyInfo, message);
 		}else{
 			// Device application will be unpaused
 			Debug.Log("Device: applicationDidBecomeActive or onResume");

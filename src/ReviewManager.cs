@@ -316,8 +316,7 @@ public class ReviewManager : MonoBehaviour {
 			break;
 		}
 		DialogManager.instance.SetLabel("YES","NO","Cancel");
-		string msg = String.Empty;
-		msg = VelriNex.Server.GetBind("leadReviewMsg1_"+language);
+		string msg = VelriNex.Server.GetBind("leadReviewMsg1_"+language);
 		int lead_review_or_mail_cnt = 0;
 		if (PlayerPrefs.HasKey("lead_review_or_mail_cnt")) {
 			lead_review_or_mail_cnt = PlayerPrefs.GetInt("lead_review_or_mail_cnt");

@@ -261,7 +261,7 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
                     bool isDownload = false;
                     if (splitcounter > 0)
                     {
-                        isDownload = Download(Server.APP_ROOT + "/zip/" + nowloadFile + "/" + nowloadFile + "", nowloadFile, "zip", 10, splitcounter);
+                        isDownload = Download(Server.APP_ROOT + "/zip/" + nowloadFile + "/" + nowloadFile, nowloadFile, "zip", 10, splitcounter);
                         splitcounter--;
                     }
                     yield return null;
@@ -284,8 +284,7 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
                 //ロードもれ部分を繰り返し
                 while (splitcounter > 0)
                 {
-                    bool isDownloaded = false;
-                    isDownloaded = Download(Server.APP_ROOT + "/zip/" + nowloadFile + "/" + nowloadFile + "", nowloadFile, "zip", 10, splitcounter);
+                    bool isDownloaded = Download(Server.APP_ROOT + "/zip/" + nowloadFile + "/" + nowloadFile, nowloadFile, "zip", 10, splitcounter);
                     yield return null;
                     if (!isDownloaded)
                     {
@@ -640,7 +639,7 @@ public class ServerManager : SMonoBehaviour<ServerManager> {
             Debug.Log("データの取得に失敗");
             yield break;
         }
-        Debug.Log("a:" + a + "/b:" + b + "");
+        Debug.Log("a:" + a + "/b:" + b);
 
         if (a >= b)
         {

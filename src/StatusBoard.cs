@@ -23,15 +23,15 @@ public class StatusBoard : MonoBehaviour
 		if (Global.isTwoParamater)
 		{
 			txt += "\n";
-			txt += string.Empty + DM.sumprod.ToString("N1") + "\n";
-			txt += string.Empty + DM.maxprod.ToString("N1") + "\n";
-			txt += string.Empty + DM.firstProdTime + "\n";
-			txt += string.Empty + DM.touchSumProd.ToString("N1") + "\n";
-			txt += string.Empty + DM.touch.ToString("G") + "\n";
-			txt += string.Empty + DM.enemyEncount.ToString("G") + "\n";
-			txt += string.Empty + DM.enemyBreakOnApp.ToString("G") + "\n";
-			txt += string.Empty + DM.enemyBreakOnBack.ToString("G") + "\n";
-			txt += string.Empty + DM.enemyDamage.ToString("N1") + "\n";
+			txt += DM.sumprod.ToString("N1") + "\n";
+			txt += DM.maxprod.ToString("N1") + "\n";
+			txt += DM.firstProdTime + "\n";
+			txt += DM.touchSumProd.ToString("N1") + "\n";
+			txt += DM.touch.ToString("G") + "\n";
+			txt += DM.enemyEncount.ToString("G") + "\n";
+			txt += DM.enemyBreakOnApp.ToString("G") + "\n";
+			txt += DM.enemyBreakOnBack.ToString("G") + "\n";
+			txt += DM.enemyDamage.ToString("N1") + "\n";
 		}
 		else
 		{
@@ -40,47 +40,47 @@ public class StatusBoard : MonoBehaviour
 			//開発経験
 			if (DM.tableSomething["StatusBoard"][2] != string.Empty)
 			{
-				txt += string.Empty + DM.sumprod.ToString("N1") + "\n";
+				txt += DM.sumprod.ToString("N1") + "\n";
 			}
 			//一番強力な魔法
 			if (DM.tableSomething["StatusBoard"][3] != string.Empty)
 			{
-				txt += string.Empty + DM.maxprod.ToString("N1") + "\n";
+				txt += DM.maxprod.ToString("N1") + "\n";
 			}
 			//ほかの人も使えるように
 			if (DM.tableSomething["StatusBoard"][4] != string.Empty)
 			{
-				txt += string.Empty + DM.firstProdTime + "\n";
+				txt += DM.firstProdTime + "\n";
 			}
 			//直接詠唱破棄
 			if (DM.tableSomething["StatusBoard"][5] != string.Empty)
 			{
-				txt += string.Empty + DM.touchSumProd.ToString("N1") + "\n";
+				txt += DM.touchSumProd.ToString("N1") + "\n";
 			}
 			//詠唱結果
 			if (DM.tableSomething["StatusBoard"][6] != string.Empty)
 			{
-				txt += string.Empty + DM.touch.ToString("G") + "\n";
+				txt += DM.touch.ToString("G") + "\n";
 			}
 			//被害状況
 			if (DM.tableSomething["StatusBoard"][7] != string.Empty)
 			{
-				txt += string.Empty + DM.enemyEncount.ToString("G") + "\n";
+				txt += DM.enemyEncount.ToString("G") + "\n";
 			}
 			//維持回数
 			if (DM.tableSomething["StatusBoard"][8] != string.Empty)
 			{
-				txt += string.Empty + DM.enemyBreakOnApp.ToString("G") + "\n";
+				txt += DM.enemyBreakOnApp.ToString("G") + "\n";
 			}
 			//破棄回数
 			if (DM.tableSomething["StatusBoard"][9] != string.Empty)
 			{
-				txt += string.Empty + DM.enemyBreakOnBack.ToString("G") + "\n";
+				txt += DM.enemyBreakOnBack.ToString("G") + "\n";
 			}
 			//記憶からの消去回数
 			if (DM.tableSomething["StatusBoard"][10] != string.Empty)
 			{
-				txt += string.Empty + DM.enemyDestroy.ToString("N1") + "\n";
+				txt += DM.enemyDestroy.ToString("N1") + "\n";
 			}
 		}
 

@@ -152,7 +152,7 @@ public class StatusObject : SMonoBehaviour<StatusObject>
 			GameObject kobito = Instantiate(Resources.Load("ProdScene/TouchProd/kobito")) as GameObject;
 			// The trailing number picks the sprite variant; Kobito builds its sprite paths from
 			// this name in its own Start.
-			kobito.name = Resources.Load("ProdScene/TouchProd/kobito").name + "" + r;
+			kobito.name = Resources.Load("ProdScene/TouchProd/kobito").name + r;
 			kobito.transform.parent = GameObject.Find("ProdScene/TouchProd").transform;
 			kobito.SetActive(true);
 		}

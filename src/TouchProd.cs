@@ -161,8 +161,7 @@ public class TouchProd : MonoBehaviour {
 		GameObject damage = Util.CreateGameObject("Lib/EnemyManager/DamageTemplate",
 															"DamageTemplate",
 															transform);
-		TextData textData;
-		textData = new TextData();
+		TextData textData = new TextData();
 		textData.color = Color.green;
 		textData.pos = new Vector3(transform.position.x + Random.Range(-0.1f, 0.1f)+ 0.5f, transform.position.y + 0.5f, transform.position.z);
 		textData.mes = "+" + plus;

@@ -65,7 +65,7 @@ namespace VelriNex
 			// Bind情報の更新
 			string t = String.Empty;
 			foreach(var a in savedata){
-				t += String.Empty + a.Key + "," + a.Value + "\n";
+				t += a.Key + "," + a.Value + "\n";
 			}
 			File.WriteAllText(confPath,t);
 		}
